@@ -3,9 +3,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Serialization;
 
-using Microsoft.SharePoint.WebControls;
-using Microsoft.SharePoint.WebPartPages;
-
 namespace SPrello.SPrello
 {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Serialization;
 
-using Microsoft.SharePoint.WebPartPages;
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint;
 using System.Web.UI.WebControls;
