@@ -9,7 +9,6 @@ using Microsoft.SharePoint;
 
 namespace SPrello.Example
 {
-    // Does SharePoint's part: a site context, the part's properties, and a page that renders it.
     public class HostedPart : SPrello.SPrello
     {
         // Mono's WebPart.Direction throws NotImplementedException, and base.Render reads it.
@@ -22,9 +21,9 @@ namespace SPrello.Example
         }
     }
 
+    // Does SharePoint's part: the site context, the part's properties and a page.
     public static class Program
     {
-        // Example.exe LIST.json PAGE.html Property=value ...
         public static void Main(string[] args)
         {
             var siteUrl = new Uri(AppDomain.CurrentDomain.BaseDirectory).AbsoluteUri;

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Web.UI;
-using System.Web.UI.WebControls.WebParts;
 using Microsoft.SharePoint;
 using SPrello.Example;
 using SPrello.SPrello;
@@ -22,8 +21,7 @@ namespace SPrello.Tests
         public void ConfiguredPartWritesAssetsSetupAndToolbarOnlyWhenAdding()
         {
             var page = WritePage("ListName=Li\"st", "CategoryField=Status", "OnCardClick=Edit_Form", "AllowAdding=true");
-            Assert.Contains("/SiteAssets/SPrelloAssets/WebPart.css?v=1.0.5.0'", page);
-            Assert.Contains("/SiteAssets/SPrelloAssets/WebPart.js?v=1.0.5.0'", page);
+            Assert.Matches("/SiteAssets/SPrelloAssets/WebPart.css\\?v=1.0.5.0'.*/SiteAssets/SPrelloAssets/WebPart.js\\?v=1.0.5.0'", page);
             Assert.Contains("new SPrello(\"sprello1\",\"Li\\\"st\",\"\",\"Status\",\"\",\"Title\",\"\",\"Edit_Form\", true, false);", page);
             Assert.Contains("ExecuteOrDelayUntilScriptLoaded(function(){ExecuteOrDelayUntilScriptLoaded(sprello_setup_sprello1,'sp.js');},'core.js');", page);
             Assert.Contains("Add new item", page);
@@ -51,7 +49,7 @@ namespace SPrello.Tests
         [Fact]
         public void ToolPaneHoldsAboutPartWithVersion()
         {
-            var editor = Assert.Single(new HostedPart { ID = "sprello1" }.EditorParts().Cast<EditorPart>());
+            var editor = Assert.Single(new HostedPart { ID = "sprello1" }.EditorParts());
             Assert.Equal("sprello1_configToolPart", Assert.IsType<AboutToolPart>(editor).ID);
             var page = WritePage();
             Assert.Contains("Copyright &copy; 2011-14", page);
