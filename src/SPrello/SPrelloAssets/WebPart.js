@@ -54,13 +54,12 @@ SPrello.prototype.build = function (choices, items) {
     choices.forEach(column);
     if (this.orderField) items.sort(function (a, b) { return a.get_item(self.orderField) - b.get_item(self.orderField); });
     items.forEach(function (item) {
-        var card = $('<li class="sprello-card">').data('item', item).click(function () {
+        var card = $('<li class="sprello-card">').data('item', item).append($('<b>').text(item.get_item(self.titleField)));
+        if (self.detailField) card.append($('<p>').text(item.get_item(self.detailField)));
+        card.appendTo(column(item.get_item(self.categoryField))).click(function () {
             var form = { Display_Form: self.list.get_defaultDisplayFormUrl(), Edit_Form: self.list.get_defaultEditFormUrl() }[self.onCardClick];
             if (form) self.open(form + '?ID=' + item.get_id());
-        })
-            .append($('<b>').text(item.get_item(self.titleField)));
-        if (self.detailField) card.append($('<p>').text(item.get_item(self.detailField)));
-        card.appendTo(column(item.get_item(self.categoryField)));
+        });
     });
     board.find('.sprello-cards').sortable({ connectWith: '.sprello-cards', update: function (event, ui) {
         if (ui.item.parent()[0] == this) self.save($(this), ui.item.data('item'));
