@@ -68,13 +68,15 @@ SPrello.prototype.build = function (choices, items) {
 
 // Saves the dropped item's category and, with OrderField, each card's position in its column.
 SPrello.prototype.save = function (column, item) {
-    var self = this;
-    this.log('moved item ' + item.get_id() + ' to ' + column.data('category'));
-    item.set_item(this.categoryField, column.data('category'));
-    item.update();
-    if (this.orderField) column.children().each(function (index) {
-        $(this).data('item').set_item(self.orderField, index + 1);
-        $(this).data('item').update();
+    var self = this, category = column.data('category');
+    this.log('moved item ' + item.get_id() + ' to ' + category);
+    item.set_item(this.categoryField, category);
+    // The loop updates the moved card too.
+    if (!this.orderField) item.update();
+    else column.children().each(function (index) {
+        var card = $(this).data('item');
+        card.set_item(self.orderField, index + 1);
+        card.update();
     });
     this.context.executeQueryAsync(function () { self.log('saved'); }, this.fail());
 };
