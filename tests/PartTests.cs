@@ -24,8 +24,7 @@ namespace SPrello.Tests
             Assert.Matches("/SiteAssets/SPrelloAssets/WebPart.css\\?v=1.0.5.0'.*/SiteAssets/SPrelloAssets/WebPart.js\\?v=1.0.5.0'", page);
             Assert.Contains("new SPrello(\"sprello1\",\"Li\\\"st\",\"\",\"Status\",\"\",\"Title\",\"\",\"Edit_Form\", true, false);", page);
             Assert.Contains("ExecuteOrDelayUntilScriptLoaded(function(){ExecuteOrDelayUntilScriptLoaded(sprello_setup_sprello1,'sp.js');},'core.js');", page);
-            Assert.Contains("Add new item", page);
-            Assert.Contains("<div id='board'", page);
+            Assert.Matches("\\$\\('#board_sprello1'\\).*Add new item.*<div id='board_sprello1'", page);
             Assert.DoesNotContain("Add new item", WritePage("ListName=Tasks"));
         }
 

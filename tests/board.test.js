@@ -44,7 +44,7 @@ test('card click and toolbar link open the forms; OK reloads the board', async (
     $('.sprello-card:contains(Write spec)').click();
     assert.strictEqual($('.sp-dialog p').text(), '/Lists/Tasks/EditForm.aspx?ID=1');
     $('.sp-dialog button:contains(Cancel)').click();
-    $('#sprello-toolbar a').click();
+    $('.sprello-toolbar a').click();
     assert.strictEqual($('.sp-dialog p').text(), '/Lists/Tasks/NewForm.aspx');
     window.SP.lists[0].items.push({ ID: 5, Title: 'Ship it', Status: 'Completed' });
     $('.sp-dialog button:contains(OK)').click();
@@ -59,6 +59,6 @@ test('logging on and off', async () => {
 
 test('an unknown list shows and logs the error', async () => {
     const { $, logs } = await board('ListName=Nope', 'LogToConsole=true');
-    assert.strictEqual($('#board').text(), "List 'Nope' does not exist.");
+    assert.strictEqual($('#board_sprello1').text(), "List 'Nope' does not exist.");
     assert.strictEqual(logs[1], "SPrello: failed: List 'Nope' does not exist.");
 });

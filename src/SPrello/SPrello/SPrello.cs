@@ -109,7 +109,7 @@ namespace SPrello.SPrello
             renderToolbar(writer);
 
             // Plugin Placeholder
-            writer.Write("<div id='board' class='sprello-board-container'></div>");
+            writer.Write("<div id='board_{0}' class='sprello-board-container'></div>", this.ID);
         }
 
         /// <summary>
@@ -124,10 +124,10 @@ namespace SPrello.SPrello
         private void renderToolbar(HtmlTextWriter writer)
         {
             if (AllowAdding) {
-                writer.Write("<div id='sprello-toolbar' class='sprello-toolbar'>");
+                writer.Write("<div id='sprello-toolbar_{0}' class='sprello-toolbar'>", this.ID);
                 // The client script keeps the board object as jQuery data under 'SPrello'; the
                 // null check covers a click made before setup has run.
-                writer.Write("<a href='#' onclick=\"var sprello = $('#board').data('SPrello');if (sprello != null) sprello.AddNewCard(); \"><img src='_layouts/images/rect.gif' border='0'> Add new item</a>");
+                writer.Write("<a href='#' onclick=\"var sprello = $('#board_{0}').data('SPrello');if (sprello != null) sprello.AddNewCard(); \"><img src='_layouts/images/rect.gif' border='0'> Add new item</a>", this.ID);
                 writer.Write("</div>");
             }
         }

@@ -8,7 +8,7 @@ function SPrello(id, listName, viewName, categoryField, orderField, titleField, 
     this.detailField = detailField;
     this.onCardClick = onCardClick;
     this.logToConsole = logToConsole;
-    $('#board').data('SPrello', this);
+    this.board = $('#board_' + id).data('SPrello', this);
     this.Load();
 }
 
@@ -20,7 +20,7 @@ SPrello.prototype.fail = function () {
     var self = this;
     return function (sender, args) {
         self.log('failed: ' + args.get_message());
-        $('#board').text(args.get_message());
+        self.board.text(args.get_message());
     };
 };
 
@@ -45,7 +45,7 @@ SPrello.prototype.Load = function () {
 
 // One column per choice, then per other value an item holds; one card per item.
 SPrello.prototype.build = function (choices, items) {
-    var self = this, board = $('#board').empty(), columns = {};
+    var self = this, board = this.board.empty(), columns = {};
     this.log(items.length + ' items');
     function column(value) {
         return columns[value] = columns[value] || $('<ul class="sprello-cards">').data('category', value)
@@ -61,7 +61,7 @@ SPrello.prototype.build = function (choices, items) {
             if (form) self.open(form + '?ID=' + item.get_id());
         });
     });
-    board.find('.sprello-cards').sortable({ connectWith: '.sprello-cards', update: function (event, ui) {
+    board.find('.sprello-cards').sortable({ connectWith: board.find('.sprello-cards'), update: function (event, ui) {
         if (ui.item.parent()[0] == this) self.save($(this), ui.item.data('item'));
     } });
 };
