@@ -61,7 +61,8 @@ SPrello.prototype.build = function (choices, items) {
             if (form) self.open(form + '?ID=' + item.get_id());
         });
     });
-    board.find('.sprello-cards').sortable({ connectWith: board.find('.sprello-cards'), update: function (event, ui) {
+    var lists = board.find('.sprello-cards');
+    lists.sortable({ connectWith: lists, update: function (event, ui) {
         if (ui.item.parent()[0] == this) self.save($(this), ui.item.data('item'));
     } });
 };
