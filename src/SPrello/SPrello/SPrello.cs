@@ -95,9 +95,9 @@ namespace SPrello.SPrello
             // The function name carries the control ID so several instances on one page define
             // separate setup functions.
             writer.Write("function sprello_setup_{0}(){{", this.ID);
-            // String settings are escaped as script literals; the enum name and the lowercased
-            // booleans are written as bare values, so the client receives e.g. Display_Form and
-            // true.
+            // String settings are escaped as script literals and the enum name is quoted; the
+            // lowercased booleans are written as bare values, so the client receives e.g.
+            // "Display_Form" and true.
             writer.Write("var sp = new SPrello(\"{0}\",\"{1}\",\"{2}\",\"{3}\",\"{4}\",\"{5}\",\"{6}\",\"{7}\", {8}, {9});", jsEncode(this.ID), jsEncode(this.ListName), jsEncode(this.ViewName), jsEncode(this.CategoryField), jsEncode(this.OrderField), jsEncode(this.TitleField), jsEncode(this.DetailField), this.OnCardClick.ToString(), this.AllowAdding.ToString().ToLowerInvariant(), this.LogToConsole.ToString().ToLowerInvariant());
             writer.Write("}\r\n");
             // The board needs the SharePoint client object model, so setup waits for core.js and
