@@ -17,7 +17,7 @@ var SP = {
                 box.innerHTML = '<h3></h3><p></p><button>OK</button><button>Cancel</button>';
                 box.children[0].textContent = options.title;
                 box.children[1].textContent = options.url;
-                [1, 0].forEach(function (result, i) {
+                [SP.UI.DialogResult.OK, SP.UI.DialogResult.cancel].forEach(function (result, i) {
                     box.children[2 + i].onclick = function () {
                         box.remove();
                         options.dialogReturnValueCallback(result);
